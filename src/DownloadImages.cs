@@ -35,8 +35,8 @@ public class DownloadImages : MonoBehaviour {
 		return full;
 	}
 
-	public void LoadImage(int indexToData, Image image){
-		StartCoroutine (DownloadImage (indexToData, image));
+	public Coroutine LoadImage(int indexToData, Image image){
+		return StartCoroutine (DownloadImage (indexToData, image));
 
 	}
 

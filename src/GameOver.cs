@@ -145,7 +145,8 @@ public class GameOver : MonoBehaviour
 
     public void Menu()
     {
-        GameController.instance.BackToMenu();
+        ShowInterstitial();
+        LoadScene.instance.ChangeScenery("Menu");
     }
 
     public void ShowInterstitial()

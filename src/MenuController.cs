@@ -727,6 +727,7 @@ public class MenuController : MonoBehaviour
 
     public void OpenSavedGames()
     {
+        GameServicesManager.instance.ShowSavedGamesUI();
     }
 
     public void PrivacyButton()

@@ -8,7 +8,7 @@ using UnityEngine;
 
 public enum UM_ConnectionState { UNDEFINED, CONNECTING, CONNECTED, DISCONNECTED }
 
-public class UM_LeaderboardResult { public string LeaderboardId; }
+public class UM_LeaderboardResult { }
 
 public class UM_GameServiceManager
 {
@@ -63,7 +63,7 @@ public class UM_GameServiceManager
     public void SubmitScore(string leaderboardId, long score)
     {
         scores[leaderboardId] = Math.Max(score, scores.GetValueOrDefault(leaderboardId));
-        ActionScoreSubmitted?.Invoke(new UM_LeaderboardResult { LeaderboardId = leaderboardId });
+        ActionScoreSubmitted?.Invoke(new UM_LeaderboardResult());
     }
 
     public void ShowAchievementsUI() { Engine.Say("achievements: " + string.Join(", ", achievements.OrderBy(a => a))); }

@@ -64,14 +64,8 @@ public static class Program
     }
 
     // Active objects, but for those whose animation put them off screen; what an overlay covers comes first.
-    static List<GameObject> OnScreen(IEnumerable<GameObject> from = null)
-    {
-        List<GameObject> shown = new List<GameObject>();
-        foreach (GameObject o in (from ?? Engine.roots).ToArray())
-            if (o.activeSelf && o.GetComponent<Animator>()?.trigger != "Hide")
-                shown.AddRange(OnScreen(o.transform.children.Select(c => c.gameObject)).Prepend(o));
-        return shown;
-    }
+    static List<GameObject> OnScreen() =>
+        Engine.All(o => o.activeSelf && o.GetComponent<Animator>()?.trigger != "Hide").ToList();
 
     static string Screen()
     {

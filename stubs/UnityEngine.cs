@@ -30,12 +30,13 @@ namespace UnityEngine
 
         public static void Say(string text) { said.Add(text); }
 
-        // Every object, depth first.
-        public static IEnumerable<GameObject> All(IEnumerable<GameObject> from = null) =>
-            (from ?? roots).ToArray().SelectMany(o => All(o.transform.children.Select(c => c.gameObject)).Prepend(o));
+        // Every object, depth first; an object that keep refuses is left out with all below it.
+        public static IEnumerable<GameObject> All(Func<GameObject, bool> keep = null, IEnumerable<GameObject> from = null) =>
+            (from ?? roots).ToArray().Where(o => keep == null || keep(o))
+                .SelectMany(o => All(keep, o.transform.children.Select(c => c.gameObject)).Prepend(o));
 
         static MonoBehaviour[] Behaviours() =>
-            All().Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<MonoBehaviour>()).ToArray();
+            All(o => o.activeSelf).SelectMany(o => o.components.OfType<MonoBehaviour>()).ToArray();
 
         public static void Frame()
         {
@@ -197,7 +198,7 @@ namespace UnityEngine
             if (o is GameObject g)
             {
                 g.transform.Detach();
-                foreach (GameObject d in Engine.All(new[] { g }))
+                foreach (GameObject d in Engine.All(null, new[] { g }))
                     foreach (Object c in d.components.Prepend<Object>(d))
                         c.destroyed = true;
             }

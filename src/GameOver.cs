@@ -189,5 +189,8 @@ public class GameOver : MonoBehaviour
                 MultipleLanguageDatabase.Instance.shareMessage.Replace("*", GameController.instance.score.ToString()),
                 screenTexture);
         }
+
+        // The share call has taken the pixels by now, so the texture is released.
+        Destroy(screenTexture);
     }
 }

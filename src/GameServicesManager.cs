@@ -153,8 +153,8 @@ public class GameServicesManager : MonoBehaviour {
     {
         if (IsLoggedIn())
         {
-            // Adds a new subscription on each submit and never removes it, so the handler runs
-            // once for every submit made so far.
+            // The handler removes itself when it runs, so each submit adds one subscription and
+            // each result removes one.
             UM_GameServiceManager.ActionScoreSubmitted += HandleActionScoreSubmitted;
             UM_GameServiceManager.Instance.SubmitScore(LEADERBOARD_ID, VALUE);
         }
@@ -162,7 +162,7 @@ public class GameServicesManager : MonoBehaviour {
 
     private void HandleActionScoreSubmitted(UM_LeaderboardResult res)
     {
-        
+        UM_GameServiceManager.ActionScoreSubmitted -= HandleActionScoreSubmitted;
     }
     #endregion
     /*==================LEADERBOARDS==================*/
@@ -266,6 +266,7 @@ public class GameServicesManager : MonoBehaviour {
     /// </summary>
     private void ActionGameSaveLoaded (GP_SpanshotLoadResult result) {
         GooglePlaySavedGamesManager.ActionGameSaveLoaded -= ActionGameSaveLoaded;
+        GooglePlaySavedGamesManager.ActionConflict -= ActionConflict;
         if (result.IsSucceeded) {
             // Cloud data overwrites local player data without being compared against it first.
             PlayerDataControll.instance.SetPlayerDataFromCloud(result.Snapshot.stringData);

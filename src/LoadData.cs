@@ -28,6 +28,9 @@ public static class LoadData
 
                 string json = Encoding.UTF8.GetString(bytes);
                 dataCollection = JsonUtility.FromJson<DataCollection>(json);
+                // An empty file parses to null: it falls back as a parse error does.
+                if (dataCollection == null)
+                    throw new InvalidDataException(dataPath);
             }
             else
             {

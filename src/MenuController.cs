@@ -223,7 +223,7 @@ public class MenuController : MonoBehaviour
             // downloadData holds a DateTime stored with ToBinary. It also ends the spinning update
             // icon started in UpdateDatabaseButton.
             System.DateTime date = System.DateTime.FromBinary(CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetLong("downloadData"));
-            textLastUpdate.text = Singleton<MultipleLanguageDatabase>.Instance.lastUpdate + " " + string.Format("{0:dd/MM/yyyy - hh:mm:ss}", date);
+            textLastUpdate.text = Singleton<MultipleLanguageDatabase>.Instance.lastUpdate + " " + string.Format("{0:dd/MM/yyyy - HH:mm:ss}", date);
             animatorUpdate.SetBool("Rotate", false);
             textLastUpdate.gameObject.SetActive(true);
         }

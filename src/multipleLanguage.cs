@@ -81,10 +81,11 @@ public class MultipleLanguage {
 
 			while (enumerator.MoveNext()) {
 
-				XmlElement item = (XmlElement)enumerator.Current;
+				XmlElement item = enumerator.Current as XmlElement;
 
-				// Here a repeated name or a non-element child throws instead.
-				Strings.Add(item.GetAttribute("name"),item.InnerText);
+				// Non-element children and repeated names are skipped; the first name wins.
+				if (item != null && !Strings.ContainsKey(item.GetAttribute("name")))
+					Strings.Add(item.GetAttribute("name"),item.InnerText);
 			}
 		}else{
 

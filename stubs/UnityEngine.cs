@@ -431,11 +431,11 @@ namespace UnityEngine
         }
     }
 
-    // Public fields, as Unity's.
+    // Public fields, as Unity's; empty text gives null, as Unity's.
     public static class JsonUtility
     {
         static readonly JsonSerializerOptions options = new JsonSerializerOptions { IncludeFields = true };
-        public static T FromJson<T>(string json) => JsonSerializer.Deserialize<T>(json, options);
+        public static T FromJson<T>(string json) => string.IsNullOrEmpty(json) ? default : JsonSerializer.Deserialize<T>(json, options);
         public static string ToJson(object o) => JsonSerializer.Serialize(o, o.GetType(), options);
     }
 

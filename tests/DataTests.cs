@@ -52,6 +52,8 @@ public class DataTests
         Assert.Equal("Downloaded", LoadData.GetData("usa")[0].channel);
         File.WriteAllText(Game.Data("usa", "data"), "<html>not json");
         Assert.Equal("WWE", LoadData.GetData("usa")[0].channel);
+        File.WriteAllText(Game.Data("usa", "data"), "");
+        Assert.Equal("WWE", LoadData.GetData("usa")[0].channel);
     }
 
     [Fact]

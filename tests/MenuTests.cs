@@ -45,6 +45,13 @@ public class MenuTests
     }
 
     [Fact]
+    public void WebLanguageSkipsCommentsAndRepeatedNames()
+    {
+        MultipleLanguage language = new MultipleLanguage("<?xml version=\"1.0\"?><strings><!-- menu --><s name=\"play\">Play</s><s name=\"play\">Again</s></strings>", true);
+        Assert.Equal("Play", language.getString("play"));
+    }
+
+    [Fact]
     public void FirstStartSwitchesToTheDeviceLanguageOnce()
     {
         Assert.Contains("Chi ha più iscritti?", Game.Start(SystemLanguage.Italian));

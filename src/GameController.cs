@@ -45,7 +45,7 @@ public class GameController : MonoBehaviour
 
     public void SetTexts()
     {
-        textHighScore.text = MultipleLanguageDatabase.Instance.highScore + ": " + PlayerDataControll.instance.highScore[(int)PlayerDataControll.instance.currentSection];
+        textHighScore.text = MultipleLanguageDatabase.Instance.highScore + ": " + PlayerDataControll.instance.highScore[PlayerDataControll.instance.currentSection];
         textScore.text = MultipleLanguageDatabase.Instance.score + ": 0";
         textMenu.text = MultipleLanguageDatabase.Instance.menu;
         for (int i = 0; i < questions.Length; i++)
@@ -143,19 +143,19 @@ public class GameController : MonoBehaviour
     {
         // The running total and play count are updated before the average is computed, so this
         // game is included and totalPlayed is at least 1.
-        PlayerDataControll.instance.totalScored[(int)PlayerDataControll.instance.currentSection] += score;
-        PlayerDataControll.instance.totalPlayed[(int)PlayerDataControll.instance.currentSection]++;
-        float average = (float)PlayerDataControll.instance.totalScored[(int)PlayerDataControll.instance.currentSection] /
-            (float)PlayerDataControll.instance.totalPlayed[(int)PlayerDataControll.instance.currentSection];
+        PlayerDataControll.instance.totalScored[PlayerDataControll.instance.currentSection] += score;
+        PlayerDataControll.instance.totalPlayed[PlayerDataControll.instance.currentSection]++;
+        float average = (float)PlayerDataControll.instance.totalScored[PlayerDataControll.instance.currentSection] /
+            PlayerDataControll.instance.totalPlayed[PlayerDataControll.instance.currentSection];
         // The message must be chosen before highScore is overwritten below. Otherwise the
         // comparison could never be true.
-        GameOver.instance.textNewHighScore.text = score > PlayerDataControll.instance.highScore[(int)PlayerDataControll.instance.currentSection] ?
+        GameOver.instance.textNewHighScore.text = score > PlayerDataControll.instance.highScore[PlayerDataControll.instance.currentSection] ?
             MultipleLanguageDatabase.Instance.newBestScore :
             MultipleLanguageDatabase.Instance.average + ": " + average.ToString("0.#");
 
-        if (score > PlayerDataControll.instance.highScore[(int)PlayerDataControll.instance.currentSection])
+        if (score > PlayerDataControll.instance.highScore[PlayerDataControll.instance.currentSection])
         {
-            PlayerDataControll.instance.highScore[(int)PlayerDataControll.instance.currentSection] = score;
+            PlayerDataControll.instance.highScore[PlayerDataControll.instance.currentSection] = score;
             highScore = true;
         }
         // Save and online-service failures are swallowed so the game-over screen always opens.
@@ -164,7 +164,7 @@ public class GameController : MonoBehaviour
             PlayerDataControll.instance.SavePlayerData();
             GameServicesManager.instance.SaveGame();
             GameServicesManager.instance.AchievementsCheck();
-            GameServicesManager.instance.SendLeaderboardScore(PlayerDataControll.instance.sections[(int)PlayerDataControll.instance.currentSection], score);
+            GameServicesManager.instance.SendLeaderboardScore(PlayerDataControll.instance.sections[PlayerDataControll.instance.currentSection], score);
         }
         catch (Exception)
         {
@@ -288,7 +288,7 @@ public class GameController : MonoBehaviour
 
     public void GetDataQuestions()
     {
-        dataQuestion = LoadData.GetData(PlayerDataControll.instance.sections[(int)PlayerDataControll.instance.currentSection]);
+        dataQuestion = LoadData.GetData(PlayerDataControll.instance.sections[PlayerDataControll.instance.currentSection]);
     }
 
     public void Menu()

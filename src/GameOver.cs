@@ -36,8 +36,8 @@ public class GameOver : MonoBehaviour
     {
         int score = GameController.instance.score;
         float average =
-           (float)PlayerDataControll.instance.totalScored[(int)PlayerDataControll.instance.currentSection] /
-           (float)PlayerDataControll.instance.totalPlayed[(int)PlayerDataControll.instance.currentSection];
+           (float)PlayerDataControll.instance.totalScored[PlayerDataControll.instance.currentSection] /
+           PlayerDataControll.instance.totalPlayed[PlayerDataControll.instance.currentSection];
         // The near-average check runs first. A score within 1 of the average shows the average
         // animation even if it is zero or a new best.
         if (Mathf.Abs(score - average) < 1)
@@ -81,7 +81,7 @@ public class GameOver : MonoBehaviour
     {
         // Continue is offered only once per scene, because canRestart is cleared after a completed
         // reward video, and only when a reward video is ready.
-        keepGoing = canRestart && AdManager.instance.IsRewardVideoAvailable() ? true : false;
+        keepGoing = canRestart && AdManager.instance.IsRewardVideoAvailable();
         gameObjectKeepGoing.SetActive(keepGoing);
     }
 
@@ -138,7 +138,7 @@ public class GameOver : MonoBehaviour
     public void NewGame()
     {
         ShowInterstitial();
-        PlayerDataControll.instance.sectionsMostPlayed[(int)PlayerDataControll.instance.currentSection]++;
+        PlayerDataControll.instance.sectionsMostPlayed[PlayerDataControll.instance.currentSection]++;
         PlayerDataControll.instance.SavePlayerData();
         LoadScene.instance.ChangeScenery("Game");
     }

@@ -173,7 +173,7 @@ public class GameServicesManager : MonoBehaviour {
     /// Saving the game
     /// </summary>
     public void SaveGame () {
-        string saveData = (string)PlayerDataControll.instance.GetPlayerDataToCloud();
+        string saveData = PlayerDataControll.instance.GetPlayerDataToCloud();
         long totalPlayedTime = (long)PlayerDataControll.instance.totalPlaytime.TotalMilliseconds;
         // highScore[0] is used as the headline score, so highScore must contain at least one
         // entry.
@@ -207,7 +207,7 @@ public class GameServicesManager : MonoBehaviour {
         Screenshot.ReadPixels (new Rect (0, 0, width, height), 0, 0);
         Screenshot.Apply ();
 
-        string saveData = (string)PlayerDataControll.instance.GetPlayerDataToCloud();
+        string saveData = PlayerDataControll.instance.GetPlayerDataToCloud();
         long totalPlayedTime = (long)PlayerDataControll.instance.totalPlaytime.TotalMilliseconds;
         string description = "Best Score: " + PlayerDataControll.instance.highScore[0];
 		

@@ -791,6 +791,6 @@ public class MenuController : MonoBehaviour
         dropdownQuality.options[2].text = Singleton<MultipleLanguageDatabase>.Instance.high + " (512px)";
         // Changing option text does not refresh the caption of the dropdown, so it is set from the
         // selected option.
-        dropdownQuality.captionText.text = dropdownQuality.options[dropdownQuality.value].text.ToString();
+        dropdownQuality.captionText.text = dropdownQuality.options[dropdownQuality.value].text;
     }
 }

@@ -84,7 +84,7 @@ public class DownloadData : MonoBehaviour
 			try {
 				// Parsing only validates the text; if it throws, the file is not written and the
 				// success is not counted.
-				DataCollection rdata = JsonUtility.FromJson<DataCollection> (www.text);
+				JsonUtility.FromJson<DataCollection> (www.text);
 				string filePath = Path.Combine (Application.persistentDataPath + "/" + data, "data");
 				File.WriteAllBytes (filePath, message);
 

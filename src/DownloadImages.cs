@@ -55,11 +55,10 @@ public class DownloadImages : MonoBehaviour {
 
 		if (File.Exists (path)) {
 			byte[] bytes = File.ReadAllBytes (path);
-			Texture2D tex = null;
 
 			// The 2x2 size is only a placeholder; LoadImage resizes the texture to the decoded
 			// picture.
-			tex = new Texture2D (2,2);
+			Texture2D tex = new Texture2D (2,2);
 			tex.LoadImage (bytes);
 
 			Sprite sprite = Sprite.Create (tex, new Rect (0, 0, tex.width, tex.height), new Vector2 (0.5f, 0.5f));

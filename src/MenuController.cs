@@ -623,13 +623,9 @@ public class MenuController : MonoBehaviour
         if (filesList.Count > 2)
         {
             int random = Random.Range(0, filesList.Count);
-            byte[] bytes;
+            byte[] bytes = File.ReadAllBytes(filesList[random]);
 
-            bytes = File.ReadAllBytes(filesList[random]);
-
-            Texture2D texture2d = null;
-
-            texture2d = new Texture2D(2, 2);
+            Texture2D texture2d = new Texture2D(2, 2);
             texture2d.LoadImage(bytes);
 
             Sprite sprite = Sprite.Create(texture2d, new Rect(0, 0, texture2d.width, texture2d.height), new Vector2(0.5f, 0.5f));

@@ -740,9 +740,9 @@ public class MenuController : MonoBehaviour
     {
         // A refresh is allowed once per calendar day. Without a stored date, GetLong yields a
         // default value, and the HasKey check still permits the download.
-        System.DateTime dif = System.DateTime.FromBinary(CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetLong("downloadData"));
+        System.DateTime whenDownloaded = System.DateTime.FromBinary(CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetLong("downloadData"));
         System.DateTime now = System.DateTime.Now;
-        if (dif.Date != now.Date || !CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.HasKey("downloadData"))
+        if (whenDownloaded.Date != now.Date || !CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.HasKey("downloadData"))
         {
             DownloadData.instance.RequestDownloads();
             animatorUpdate.SetBool("Rotate", true);

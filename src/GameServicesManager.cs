@@ -8,7 +8,7 @@ public class GameServicesManager : MonoBehaviour {
 	public Texture2D saveGameScreenshot;
 
 	//----------CHEK ArrForAch-------
-	int[] achievementsImageQuizArray = new int[5]{ 5, 20, 50, 100, 200 };
+	int[] achievementsImageQuizArray = new int[]{ 5, 20, 50, 100, 200 };
 
     //----------CHEK ArrForAch-------
 
